@@ -22,5 +22,6 @@ public class DoorToNewScene : MonoBehaviour, IInteractable
 
     public void Interact(PlayerInventory playerInventory)
     {
+        Interact();
     }
 }

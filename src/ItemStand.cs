@@ -162,6 +162,8 @@ public class ItemStand : InteractableBase
 
         if (_placedKeys.Count >= requiredCount)
         {
+            IsDoorOpened = true;
+            GameSaveManager.Instance.Data.Stand.IsDoorOpened = true;
             if (doorToNewScene != null)
             {
                 GameSaveManager.Instance.Data.CanGoToSecondFloor = true;

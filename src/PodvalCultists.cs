@@ -42,6 +42,9 @@ public class PodvalCultists : MonoBehaviour
             if (cultist == null || cultist.States == null) continue;
             // Each cultist's component is enabled before forcing the chase state.
             cultist.enabled = true;
+            // Full detection is what keeps the chase state chasing.
+            cultist.IsChasing = true;
+            cultist.DetectProgress = cultist.MaxDetect;
             cultist.States.ChangeState(CultistStateEnum.Chase);
         }
         
