@@ -225,9 +225,9 @@ public static class Scenes
         Add<ItemStand>(stand,
             "itemVisuals", keys.Select(k => new StandVisualEntry { itemKey = k, visualObject = Obj("Placed_" + k, Vector3.up, stand.transform) }).ToList(),
             "questDoor", questDoor, "startEndGame", startEndGame, "interactText", "Нажмите E, чтобы поставить предмет");
-        Cultist guard = MakeCultist("BasementCultist", new[] { Obj("GuardPoint", new Vector3(0, 0, 25)).transform }, 180f, reader, attack, false);
+        Cultist guard = MakeCultist("BasementCultist", new[] { Obj("GuardPoint", new Vector3(0, 0, 25)).transform }, 0f, reader, attack, false);
 
-        GameObject capybara = Item("capybara", new Vector3(0, 0, 28), 4, false, true).gameObject;
+        GameObject capybara = Item("capybara", new Vector3(4, 0, 23), 4, false, true).gameObject;
         var finalStand = Add<FinalStandTrigger>(capybara, "playerMover", mover);
         Add<PodvalCultists>(Obj("PodvalCultists", Vector3.zero),
             "podvalCultists", new List<Cultist> { guard }, "startEndGame", startEndGame, "finalStandTrigger", finalStand);

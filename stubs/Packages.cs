@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.AI
 {
-    /// <summary>Walks straight towards its destination at its speed while not stopped, facing where it walks.</summary>
+    /// <summary>Walks straight over the floor towards its destination at its speed while not stopped, facing where it walks.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -20,7 +20,7 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
+            destination = new Vector3(target.x, transform.position.y, target.z);
             hasPath = true;
             return true;
         }
