@@ -126,9 +126,9 @@ public class AttackSequence : MonoBehaviour
             painting.ResetToOriginal();
         }
 
-        // With MaxDays 5, the fifth capture (DayCount reaching 5) ends the game instead of
-        // respawning.
-        if (data.DayCount >= MaxDays)
+        // Start counts the first day as 1, so with MaxDays 5 the fifth capture (DayCount passing 5)
+        // ends the game instead of respawning.
+        if (data.DayCount > MaxDays)
         {
             // Cleared before the scene change, since this object is destroyed on load and would
             // never clear it.
