@@ -100,20 +100,15 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public float spatialBlend;
-        public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-            PlayOneShot(clip);
-        }
+        public void Play() => PlayOneShot(clip);
 
         public void PlayOneShot(AudioClip sound)
         {
             if (sound != null) Host.Print($"♪ {sound.name}");
         }
 
-        public void Stop() => isPlaying = false;
+        public void Stop() { }
     }
 
     public class AnimationEvent
@@ -127,7 +122,7 @@ namespace UnityEngine
         public AnimationEvent[] events = Array.Empty<AnimationEvent>();
     }
 
-    /// <summary>Keeps bools and triggers; a trigger plays the clip of that name, whose events are sent to this object.</summary>
+    /// <summary>Keeps its bools; a trigger plays the clip of that name, whose events are sent to this object.</summary>
     public class Animator : Behaviour
     {
         public AnimationClip[] clips = Array.Empty<AnimationClip>();
@@ -135,7 +130,6 @@ namespace UnityEngine
         [NonSerialized] private readonly List<(double time, string method)> _due = new();
 
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.GetValueOrDefault(name);
 
         public void SetTrigger(string name)
         {

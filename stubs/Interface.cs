@@ -30,7 +30,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : Behaviour
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { FixedColumnCount }
 
         public Constraint constraint;
         public int constraintCount;
@@ -39,7 +39,7 @@ namespace UnityEngine.UI
 
 namespace TMPro
 {
-    public enum TMP_VertexDataUpdateFlags { None = 0, Colors32 = 16 }
+    public enum TMP_VertexDataUpdateFlags { Colors32 }
 
     public struct TMP_CharacterInfo
     {
@@ -132,8 +132,8 @@ namespace TMPro
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutQuad, InOutQuad }
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum Ease { Linear, OutQuad, InOutQuad }
+    public enum RotateMode { FastBeyond360 }
     public delegate void TweenCallback();
 
     /// <summary>Moves with the frames over its duration; completing or being killed ends it.</summary>
@@ -272,7 +272,7 @@ namespace DG.Tweening
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration);
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode) =>
             new(() =>
             {
                 Vector3 from = target.localEulerAngles;

@@ -65,7 +65,6 @@ namespace UnityEngine.Events
         [NonSerialized] private readonly List<UnityAction> _listeners = new();
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
 
         public void Invoke()
         {
@@ -78,7 +77,7 @@ namespace UnityEngine.SceneManagement
 {
     using UnityEngine.Events;
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -99,7 +98,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.InputSystem
 {
-    public class ButtonControl
+    public class KeyControl
     {
         internal bool down, pressed;
         public bool isPressed => down;
@@ -111,8 +110,6 @@ namespace UnityEngine.InputSystem
             down = true;
         }
     }
-
-    public class KeyControl : ButtonControl { }
 
     /// <summary>Reflects the keys the host holds; a key is 'pressed this frame' on the frame it went down.</summary>
     public class Keyboard
