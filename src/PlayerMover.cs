@@ -38,8 +38,6 @@ public class PlayerMover : MonoBehaviour
 
     public void Hide(Transform hidePoint)
     {
-        if (input.IsHidden) return;
-
         _positionBeforeHiding = transform.position;
         Teleport(hidePoint.position);
         input.IsHidden = true;
@@ -47,8 +45,6 @@ public class PlayerMover : MonoBehaviour
 
     public void Unhide()
     {
-        if (!input.IsHidden) return;
-
         Teleport(_positionBeforeHiding);
         input.IsHidden = false;
     }
