@@ -21,7 +21,8 @@ public static class Scenes
     public static void Register()
     {
         Host.Scenes[0] = BuildIntro;
-        Host.Scenes[1] = BuildHouse;
+        Host.Scenes[1] = () => BuildHouse(false);
+        Host.Scenes[2] = () => BuildHouse(true);
         Host.Scenes[5] = BuildEnding;
     }
 
@@ -81,9 +82,11 @@ public static class Scenes
 
     private static void BuildIntro()
     {
+        Managers();
         Transform canvas = Canvas();
         TextMeshProUGUI text = Text("Disclamer", canvas, "Все события и персонажи вымышлены. Любые совпадения случайны.");
-        var disclamer = Add<DisclamerText>(text.gameObject, "textComponent", text, "delayAfterComplete", 1f);
+        var disclamer = Add<DisclamerText>(text.gameObject, "textComponent", text, "delayAfterComplete", 1f,
+            "audioClip", Art<AudioClip>("intro_music"));
 
         var frames = new List<CutsceneFrame>
         {
@@ -116,7 +119,11 @@ public static class Scenes
         Add<DisclamerText>(text.gameObject, "textComponent", text, "delayAfterComplete", 2f, "textWork", TextWork.GoToMenu);
     }
 
-    private static void BuildHouse()
+    /// <summary>
+    /// The persistent managers, in every scene that the game can start from: the first scene's copies
+    /// live on and a later scene's copies destroy themselves.
+    /// </summary>
+    private static void Managers()
     {
         Add<SaveRegistry>(Obj("SaveRegistry", Vector3.zero));
         Add<GameSaveManager>(Obj("GameSaveManager", Vector3.zero));
@@ -131,7 +138,16 @@ public static class Scenes
             "soundClips", clips,
             "musicObj", Add<AudioSource>(Host.Prefab(new GameObject("MusicSource"))),
             "sfxObject", Add<AudioSource>(Host.Prefab(new GameObject("SfxSource"))));
+    }
 
+    /// <summary>
+    /// A floor of the house. Both floors have the patrolling cultist, the painting, the wardrobe, the
+    /// statue pieces, a stand and the puzzle; the first floor's stand unlocks the stairs up, the second
+    /// floor's opens its door and the basement, and the capybara and the exit are there.
+    /// </summary>
+    private static void BuildHouse(bool secondFloor)
+    {
+        Managers();
         Transform canvas = Canvas();
         TextMeshProUGUI prompt = Text("Prompt", canvas, "", false);
         Transform quests = Ui("Quests", canvas).transform;
@@ -159,7 +175,7 @@ public static class Scenes
             "gridParent", quests,
             "questItemPrefab", questPrefab.GetComponent<QuestObject>(),
             "allQuests", hints.Select(h => new QuestEntry { key = h.Key, hint = h.Value }).ToArray());
-        Add<QuestStarter>(questManager, "questToStart", new List<string> { QuestKeys.SearchHouse });
+        Add<QuestStarter>(questManager, "questToStart", new List<string> { secondFloor ? QuestKeys.FindFragments : QuestKeys.SearchHouse });
         Add<QuestDebugUI>(questManager);
 
         // The player.
@@ -191,18 +207,21 @@ public static class Scenes
         items[4] = Item("capybara", Vector3.zero, 4, false, false);
         Host.RegisterResource("DataBases/ItemById", table);
 
-        // Capture: the sequence and the patrolling cultist.
+        // Capture: the sequence and the patrolling cultist. A capture upstairs wakes the player at the
+        // foot of the stairs.
         Transform respawn = Obj("RespawnPoint", Vector3.zero).transform;
+        Transform stairsFoot = Obj("StairsFoot", new Vector3(0, 0, 20)).transform;
         var attack = Add<AttackSequence>(Obj("AttackSequence", Vector3.zero),
             "fade", fade.GetComponent<CanvasGroup>(), "dayPanel", dayPanel, "dayCountText", dayText,
             "gameOverPanel", gameOverPanel, "inputReader", reader, "playerLook", look, "playerMover", mover,
-            "inventory", inventory, "respawnPoint", respawn);
+            "inventory", inventory, "respawnPoint", respawn,
+            "respawnSceneIndex", secondFloor ? 1 : -1, "crossSceneRespawnPosition", stairsFoot.position);
         Transform[] patrol =
         {
             Obj("Point0", new Vector3(12, 0, 0)).transform, Obj("Point1", new Vector3(12, 0, 12)).transform,
             Obj("Point2", new Vector3(6, 0, 12)).transform
         };
-        Cultist cultist = MakeCultist("Cultist", patrol, -90f, reader, attack, true);
+        var enemies = new List<Cultist> { MakeCultist("Cultist", patrol, -90f, reader, attack, true) };
 
         GameObject painting = Obj("Painting", new Vector3(0, 1.5f, 5));
         Add<Rigidbody>(painting);
@@ -214,32 +233,45 @@ public static class Scenes
         Box(wardrobe, new Vector3(1, 2, 1), new Vector3(0, 1, 0), InteractableLayer);
         Add<HidingPlace>(wardrobe, "hidePoint", wardrobe.transform, "interactText", "Нажмите E, чтобы спрятаться");
 
-        // The item stand, its door and the basement behind it.
+        // The item stand: downstairs it unlocks the stairs, upstairs it opens its door and the basement
+        // behind it.
         GameObject stand = Obj("ItemStand", new Vector3(0, 0, 19));
         Box(stand, Vector3.one, new Vector3(0, 0.5f, 0), InteractableLayer);
-        GameObject door = Obj("StandDoor", new Vector3(0, 1, 21));
-        Box(door, new Vector3(2, 2, 0.2f), Vector3.zero, ObstructionLayer);
-        var questDoor = Add<QuestDoor>(door);
-        Add<StandDoor>(door);
-        var startEndGame = Add<StartEndGame>(Obj("Basement", new Vector3(0, 0, 25)));
-        Add<ItemStand>(stand,
-            "itemVisuals", keys.Select(k => new StandVisualEntry { itemKey = k, visualObject = Obj("Placed_" + k, Vector3.up, stand.transform) }).ToList(),
-            "questDoor", questDoor, "startEndGame", startEndGame, "interactText", "Нажмите E, чтобы поставить предмет");
-        Cultist guard = MakeCultist("BasementCultist", new[] { Obj("GuardPoint", new Vector3(0, 0, 25)).transform }, 0f, reader, attack, false);
+        var visuals = keys.Select(k => new StandVisualEntry { itemKey = k, visualObject = Obj("Placed_" + k, Vector3.up, stand.transform) }).ToList();
+        if (!secondFloor)
+        {
+            GameObject stairs = Obj("Stairs", new Vector3(0, 1, 21));
+            Box(stairs, new Vector3(2, 2, 0.2f), Vector3.zero, InteractableLayer);
+            Add<ItemStand>(stand, "itemVisuals", visuals, "isStandTo2Floor", true, "DoorPosition", stairsFoot,
+                "doorToNewScene", Add<DoorToNewScene>(stairs, "sceneIndexToLoad", 2, "CanBeInteracted", false),
+                "interactText", "Нажмите E, чтобы поставить предмет");
+        }
+        else
+        {
+            GameObject door = Obj("StandDoor", new Vector3(0, 1, 21));
+            Box(door, new Vector3(2, 2, 0.2f), Vector3.zero, ObstructionLayer);
+            var questDoor = Add<QuestDoor>(door);
+            Add<StandDoor>(door);
+            var startEndGame = Add<StartEndGame>(Obj("Basement", new Vector3(0, 0, 25)));
+            Add<ItemStand>(stand, "itemVisuals", visuals, "questDoor", questDoor, "startEndGame", startEndGame,
+                "interactText", "Нажмите E, чтобы поставить предмет");
+            Cultist guard = MakeCultist("BasementCultist", new[] { Obj("GuardPoint", new Vector3(0, 0, 25)).transform }, 0f, reader, attack, false);
+            enemies.Add(guard);
 
-        GameObject capybara = Item("capybara", new Vector3(4, 0, 23), 4, false, true).gameObject;
-        var finalStand = Add<FinalStandTrigger>(capybara, "playerMover", mover);
-        Add<PodvalCultists>(Obj("PodvalCultists", Vector3.zero),
-            "podvalCultists", new List<Cultist> { guard }, "startEndGame", startEndGame, "finalStandTrigger", finalStand);
+            GameObject capybara = Item("capybara", new Vector3(4, 0, 23), 4, false, true).gameObject;
+            var finalStand = Add<FinalStandTrigger>(capybara, "playerMover", mover);
+            Add<PodvalCultists>(Obj("PodvalCultists", Vector3.zero),
+                "podvalCultists", new List<Cultist> { guard }, "startEndGame", startEndGame, "finalStandTrigger", finalStand);
 
-        GameObject exit = Obj("ExitDoor", new Vector3(0, 1, -3));
-        Box(exit, new Vector3(2, 2, 0.2f), Vector3.zero, InteractableLayer);
-        var toEnding = Add<DoorToNewScene>(exit, "sceneIndexToLoad", 5, "CanBeInteracted", false);
-        Add<FinalDoor>(exit, "finalStandTrigger", finalStand, "doorToNewScene", toEnding,
-            "pointLights", new List<GameObject> { Obj("ExitLight1", new Vector3(-1, 1, 0), exit.transform, false), Obj("ExitLight2", new Vector3(1, 1, 0), exit.transform, false) });
+            GameObject exit = Obj("ExitDoor", new Vector3(0, 1, -3));
+            Box(exit, new Vector3(2, 2, 0.2f), Vector3.zero, InteractableLayer);
+            var toEnding = Add<DoorToNewScene>(exit, "sceneIndexToLoad", 5, "CanBeInteracted", false);
+            Add<FinalDoor>(exit, "finalStandTrigger", finalStand, "doorToNewScene", toEnding,
+                "pointLights", new List<GameObject> { Obj("ExitLight1", new Vector3(-1, 1, 0), exit.transform, false), Obj("ExitLight2", new Vector3(1, 1, 0), exit.transform, false) });
+        }
 
         Add<DetectorManager>(Obj("DetectorManager", Vector3.zero),
-            "enemies", new List<Cultist> { cultist, guard }, "pointerPrefab", PointerPrefab(),
+            "enemies", enemies, "pointerPrefab", PointerPrefab(),
             "playerTransform", player.transform, "camera", camera, "panel", pointers);
 
         // The sliding puzzle: its box opens the panel, solving opens its door.
@@ -297,7 +329,10 @@ public static class Scenes
         return Add<PointerIcon>(pointer, "image", Add<Image>(pointer), "slider", slider);
     }
 
-    /// <summary>The screen, then where the player and each cultist stand and what the cultists do.</summary>
+    /// <summary>
+    /// The screen, then where the player stands, what the stand shows, which doors to other scenes are
+    /// unlocked, and where each cultist stands and what it does.
+    /// </summary>
     public static string Describe()
     {
         var lines = new List<string> { $"-- scene {Host.Scene}, {Time.time:0.00} s --", Host.PrintScreen() };
@@ -308,6 +343,14 @@ public static class Scenes
             string slots = string.Join(" ", inventory.Slots.Select((item, i) => (i == inventory.CurrentSlot ? "*" : "") + (item != null ? item.StandItemKey : "-")));
             lines.Add($"player at {player.transform.position} facing {player.transform.eulerAngles.y:0}°{(player.IsHidden ? ", hidden" : "")}, slots {slots}");
         }
+        if (Object.FindFirstObjectByType<ItemStand>() != null)
+        {
+            string placed = string.Join(" ", Object.FindObjectsByType<Transform>(FindObjectsSortMode.None)
+                .Where(t => t.name.StartsWith("Placed_")).Select(t => t.name.Substring(7)));
+            lines.Add($"stand shows {(placed == "" ? "nothing" : placed)}");
+        }
+        foreach (DoorToNewScene door in Object.FindObjectsByType<DoorToNewScene>(FindObjectsSortMode.None))
+            lines.Add($"{door.name} {(door.CanBeInteracted ? "unlocked" : "locked")}");
         foreach (Cultist cultist in Object.FindObjectsByType<Cultist>(FindObjectsSortMode.None))
         {
             object state = typeof(StateController).GetField("_currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cultist.States);

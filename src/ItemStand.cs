@@ -163,7 +163,6 @@ public class ItemStand : InteractableBase
         if (_placedKeys.Count >= requiredCount)
         {
             IsDoorOpened = true;
-            GameSaveManager.Instance.Data.Stand.IsDoorOpened = true;
             if (doorToNewScene != null)
             {
                 GameSaveManager.Instance.Data.CanGoToSecondFloor = true;
@@ -185,6 +184,8 @@ public class ItemStand : InteractableBase
             }
             else
             {
+                // Only the stand that opens a door records it; the stand to the second floor has its flag.
+                GameSaveManager.Instance.Data.Stand.IsDoorOpened = true;
                 questDoor.Open();
                 QuestManager.Instance.AddQuest("find_statue");
         

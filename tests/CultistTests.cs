@@ -130,19 +130,16 @@ public class CultistTests : GameTest
     }
 
     [Fact]
-    public void ACaptureWithARespawnSceneCarriesTheDayAndSpawnThereAndShowsTheDayPanel()
+    public void ACaptureUpstairsCarriesTheDayToTheFootOfTheStairsAndShowsTheDayPanelThere()
     {
-        Host.Scenes[2] = Host.Scenes[1];
-        StartHouse();
-        var attack = Find<AttackSequence>();
-        Host.Set(attack, "respawnSceneIndex", 2);
-        Host.Set(attack, "crossSceneRespawnPosition", new Vector3(1, 0, -1));
+        StartHouse(2);
         Place(new Vector3(6, 0, 0));
         Host.Wait(6f);
 
-        Assert.Equal(2, Host.Scene);
+        Assert.Equal(1, Host.Scene);
         Assert.Equal(2, Data.DayCount);
-        AssertNear(new Vector3(1, 0, -1), Player.position, 0.01f);
+        Assert.Equal(2, SaveSystem.LoadScene(2).DayCount);
+        AssertNear(new Vector3(0, 0, 20), Player.position, 0.01f);
         Assert.NotNull(Find<Image>("DayPanel"));
         Host.Wait(2.5f);
         Assert.Null(Find<Image>("DayPanel"));

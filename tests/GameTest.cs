@@ -30,11 +30,11 @@ public abstract class GameTest : IDisposable
         Host.Reset();
     }
 
-    /// <summary>Loads the house and runs its first frame, as a new run of the game would reach it.</summary>
-    protected static void StartHouse()
+    /// <summary>Loads a floor of the house and runs its first frame, as a new run of the game would reach it.</summary>
+    protected static void StartHouse(int floor = 1)
     {
         Host.Reset();
-        Host.LoadScene(1);
+        Host.LoadScene(floor);
         Host.Step();
     }
 

@@ -70,10 +70,12 @@ public class SystemTests : GameTest
     }
 
     [Fact]
-    public void TheIntroRevealsTheDisclaimerWordByWordThenShowsFramePairsAndEnterStartsTheGame()
+    public void TheIntroPlaysItsSoundsRevealsTheDisclaimerWordByWordThenShowsFramePairsAndEnterStartsTheGame()
     {
         Host.LoadScene(0);
         Host.Wait(0.5f);
+        Assert.Contains("♪ disclamer", Host.Log);
+        Assert.Contains("♪ intro_music", Host.Log);
         var disclamer = Find<TextMeshProUGUI>("Disclamer");
         Color32[] colors = disclamer.textInfo.meshInfo[0].colors32;
         Assert.True(colors[0].a > 0 && colors[^1].a == 0);

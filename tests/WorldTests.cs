@@ -63,7 +63,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ThreeDistinctStandItemsOpenTheDoorAndTheBasementAndSurviveAReload()
     {
-        StartHouse();
+        StartHouse(2);
         PlaceStandItems();
         Assert.All(new[] { "head", "body", "base" }, key => Assert.NotNull(Find<Transform>("Placed_" + key)));
         Assert.All(Inventory.Slots, Assert.Null);
@@ -73,7 +73,7 @@ public class WorldTests : GameTest
         Host.Wait(1.2f);
         Assert.Equal(90f, Find<QuestDoor>("StandDoor").transform.localEulerAngles.z, 1);
 
-        StartHouse();
+        StartHouse(2);
         Assert.NotNull(Find<Transform>("Placed_base"));
         Assert.Null(Find<StandDoor>());
     }
@@ -90,37 +90,44 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void AStandToTheSecondFloorUnlocksItsDoorAddsFindFragmentsAndLoadsSceneTwo()
+    public void TheFirstFloorsStandUnlocksTheStairsAddsFindFragmentsLoadsTheSecondFloorAndIsRestored()
     {
-        Host.Scenes[2] = () => new GameObject("SecondFloor");
         StartHouse();
-        var stand = Find<ItemStand>();
-        var door = Find<DoorToNewScene>();
-        Host.Set(stand, "doorToNewScene", door);
-        Host.Set(stand, "DoorPosition", stand.transform);
-        Host.Set(stand, "isStandTo2Floor", true);
+        var stairs = Find<DoorToNewScene>("Stairs");
+        stairs.Interact(Inventory);
+        Host.Step();
+        Assert.Equal(1, Host.Scene);
         Host.Press("i");
         Host.Press("o");
         Host.Press("p");
-        Inventory.Slots.ToList().ForEach(item => stand.TryPlaceItem(item));
+        Inventory.Slots.ToList().ForEach(item => Find<ItemStand>().TryPlaceItem(item));
 
-        Assert.True(door.CanBeInteracted);
+        Assert.True(stairs.CanBeInteracted);
         Assert.True(QuestManager.Instance.HasQuest("find_fragments"));
         Host.Step();
         Assert.Equal(2, Host.Scene);
+        Assert.NotNull(Find<StandDoor>());
         GameSaveData saved = SaveSystem.LoadScene(1);
-        Assert.True(saved.CanGoToSecondFloor && saved.Stand.IsDoorOpened);
-        Assert.Equal(19f, saved.PlayerPosition.PZ);
+        Assert.True(saved.CanGoToSecondFloor);
+        Assert.False(saved.Stand.IsDoorOpened);
+        Assert.Equal(20f, saved.PlayerPosition.PZ);
+
+        StartHouse();
+        AssertNear(new Vector3(0, 0, 20), Player.position, 0.01f);
+        Assert.NotNull(Find<Transform>("Placed_head"));
+        Find<DoorToNewScene>("Stairs").Interact(Inventory);
+        Host.Step();
+        Assert.Equal(2, Host.Scene);
     }
 
     [Fact]
     public void TakingTheCapybaraSendsTheBasementChasingDoublesSpeedsAndLightsTheExit()
     {
-        StartHouse();
+        StartHouse(2);
         var exit = Find<DoorToNewScene>();
         exit.Interact(Inventory);
         Host.Step();
-        Assert.Equal(1, Host.Scene);
+        Assert.Equal(2, Host.Scene);
 
         Find<StartEndGame>().OnOpenPodval.Invoke();
         Place(new Vector3(4, 0, 20.5f));
@@ -197,7 +204,7 @@ public class WorldTests : GameTest
     [Fact]
     public void AQuestDoorSwingsOpenOnceByItsAngleAndAStandDoorGoesForGood()
     {
-        StartHouse();
+        StartHouse(2);
         var door = Find<QuestDoor>("PuzzleDoor");
         door.Open();
         Host.Wait(0.5f);
@@ -211,7 +218,7 @@ public class WorldTests : GameTest
         Find<StandDoor>().Open();
         Host.Step();
         Assert.Null(Find<StandDoor>());
-        StartHouse();
+        StartHouse(2);
         Assert.Null(Find<StandDoor>());
     }
 }
