@@ -179,8 +179,11 @@ public class AttackSequence : MonoBehaviour
         yield return fade.DOFade(0f, 2f).WaitForCompletion();
         fade.gameObject.SetActive(false);
 
-        inputReader.SetInputLocked(false);
-        inputReader.SetMovementLocked(false);
+        if (inputReader != null)
+        {
+            inputReader.SetInputLocked(false);
+            inputReader.SetMovementLocked(false);
+        }
         playerLook?.SetLookEnabled(true);
         playerLook?.SetVerticalLookEnabled(true);
 

@@ -98,6 +98,8 @@ public class AudioManagerDN : MonoBehaviour
         sfxTemp.clip = clip;
         sfxTemp.spatialBlend = thrid;
         sfxTemp.Play();
+        // The spawned source is removed once its clip has played out.
+        Destroy(sfxTemp.gameObject, clip.length);
     }
 
     /// <summary>
@@ -111,8 +113,9 @@ public class AudioManagerDN : MonoBehaviour
         {
             sfxTemp.Stop();
             Destroy(sfxTemp.gameObject);
-            sfxClips.Remove(soundClips.Find(s => s.name == sfxName));
         }
+        // Removed even when the source is already gone, so the name can be tracked again.
+        sfxClips.Remove(soundClips.Find(s => s.name == sfxName));
     }
 
     [System.Serializable]

@@ -65,6 +65,8 @@ public class CutsceneManager : MonoBehaviour
         // Input is ignored until both images of the current pair have appeared and the prompt has
         // started.
         if (waitNextFrame == false) return;
+        // Locked again at once, so a second press during the fade cannot skip a pair.
+        waitNextFrame = false;
         
         currentIndex++;
         // Past the last pair nothing happens here; leaving the cutscene goes through OnEnd.

@@ -80,9 +80,10 @@ public class DetectorManager : MonoBehaviour
             // 4) Позиция иконки на краю панели
             if (screenPos.z < 0)
             {
-                // Behind the camera the projection is mirrored; flipping it makes the pointer face
-                // the actual side of the enemy.
-                screenPos *= -1;
+                // Behind the camera the projection is mirrored; flipping it around the screen centre
+                // makes the pointer face the actual side of the enemy.
+                screenPos.x = Screen.width - screenPos.x;
+                screenPos.y = Screen.height - screenPos.y;
             }
 
             Vector2 screenCenter = new Vector2(Screen.width / 2f, Screen.height / 2f);

@@ -44,6 +44,8 @@ public class QuestDoor : MonoBehaviour
     
     public void ImmediatelyOpen()
     {
+        // A running Open tween is finished first, so it cannot turn the door on past the target.
+        if (_openTween != null && _openTween.IsActive()) _openTween.Complete();
         if (_isOpen) return;
         // Recomputes from the current rotation, so a door turned since Awake opens relative to
         // where it now stands.

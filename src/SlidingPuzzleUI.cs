@@ -36,11 +36,11 @@ public class SlidingPuzzleUI : MonoBehaviour
     {
         if (panelRoot == null) panelRoot = gameObject;
 
-        if (playerLook is null)
+        if (playerLook == null)
             playerLook = FindObjectOfType<PlayerLook>();
-        if (inputReader is null)
+        if (inputReader == null)
             inputReader = FindObjectOfType<PlayerInputReader>();
-        if (puzzleTrigger is null)
+        if (puzzleTrigger == null)
             puzzleTrigger = FindObjectOfType<SlidingPuzzleTrigger>();
 
         // Разместим плитки
@@ -200,9 +200,11 @@ public class SlidingPuzzleUI : MonoBehaviour
         }
 
         // После случайных ходов конфигурация может оказаться «solved».
-        // Проверяем готовность и, если нужно, сдвигаем одну плитку.
-        CheckSolved();
-        if (IsSolved)
+        // Проверяем готовность без CheckSolved (он открыл бы дверь и сохранил solved)
+        // и, если нужно, сдвигаем одну плитку.
+        bool solved = true;
+        for (int i = 0; i < _state.Length - 1; i++) if (_state[i] != i + 1) solved = false;
+        if (solved)
         {
             // меняем местами две последние клетки
             int last = _state.Length - 1;          // индекс 8
@@ -323,8 +325,7 @@ public class SlidingPuzzleUI : MonoBehaviour
             }
         }
 
-        // This runs whenever the first cells are in order, even if the last cell is not zero, and
-        // on every solved check, including the one after shuffling.
+        // This runs whenever the first cells are in order, even if the last cell is not zero.
         if (questDoor != null)
         {
             questDoor.Open();

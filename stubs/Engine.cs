@@ -86,7 +86,11 @@ namespace UnityEngine
 
     public class Texture2D : Object { }
     public class Sprite : Object { }
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        /// <summary>Seconds; the blank placeholder clips hold no sound.</summary>
+        public float length { get; }
+    }
 
     public static class AudioListener
     {

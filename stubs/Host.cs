@@ -52,6 +52,7 @@ namespace UnityEngine
             World.objects.Clear();
             World.coroutines.Clear();
             World.doomed.Clear();
+            World.timed.Clear();
             DG.Tweening.DOTween.active.Clear();
             Keyboard.current.keys.Clear();
             Log.Clear();

@@ -156,6 +156,7 @@ namespace DG.Tweening
 
         public bool IsActive() => !complete && !killed;
         public void Kill() => killed = true;
+        public void Complete() => Update(float.MaxValue);
         public YieldInstruction WaitForCompletion() => new WaitUntilDone(() => complete || killed);
     }
 

@@ -26,6 +26,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object obj) => World.Destroy(obj);
+        public static void Destroy(Object obj, float t) => World.timed.Add((World.time + t - 1e-4, obj));
         public static void DontDestroyOnLoad(Object target) =>
             ((target as Component)?.gameObject ?? (GameObject)target).transform.root.gameObject.keep = true;
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);

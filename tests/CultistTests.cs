@@ -89,6 +89,16 @@ public class CultistTests : GameTest
         Host.Hold("w");
         Host.Wait(0.5f);
         Assert.True(Player.position.magnitude > 1f);
+
+        // With no input reader assigned a capture still ends, so the next one is played too.
+        Host.Release("w");
+        Host.Set(Find<AttackSequence>(), "inputReader", null);
+        for (int capture = 3; capture <= 4; capture++)
+        {
+            Place(cultist.transform.position + cultist.transform.forward * 4f);
+            Host.Wait(8f);
+            Assert.Equal(capture, Data.DayCount);
+        }
     }
 
     [Fact]
@@ -161,6 +171,10 @@ public class CultistTests : GameTest
         Vector3 icon = pointer.transform.localPosition;
         Assert.True(icon.x < 0f);
         Assert.Equal((Mathf.Atan2(icon.y, icon.x) * Mathf.Rad2Deg + 450f) % 360f, pointer.transform.localEulerAngles.z, 1);
+
+        Place(new Vector3(10, 0, 1));
+        Host.Step();
+        Assert.True(pointer.transform.localPosition.x > 0f, "a cultist behind on the right points right");
 
         Place(new Vector3(20, 0, 0), -90f);
         Host.Step();

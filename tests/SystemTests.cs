@@ -67,6 +67,13 @@ public class SystemTests : GameTest
         AudioManagerDN.Instance.StopSFX("cultist_scream");
         Host.Step();
         Assert.True(scream == null);
+
+        // A played-out effect is removed, and stopping its name afterwards forgets it.
+        AudioManagerDN.Instance.PlaySFX("hor_audio", null);
+        Host.Step();
+        Assert.Null(Find<AudioSource>("SfxSource(Clone)"));
+        AudioManagerDN.Instance.StopSFX("hor_audio");
+        Assert.Empty(Get<System.Collections.IDictionary>(AudioManagerDN.Instance, "sfxClips"));
     }
 
     [Fact]
@@ -86,6 +93,7 @@ public class SystemTests : GameTest
         Assert.Equal("frame1b", Find<Image>("SecondFrame").sprite.name);
         var prompt = Find<TextMeshProUGUI>("PressAnyKey");
         Assert.NotNull(prompt);
+        Host.Press("space");
         Host.Press("space");
         Host.Wait(4f);
         Assert.Equal("frame2a", Find<Image>("FirstFrame").sprite.name);

@@ -68,6 +68,7 @@ public class WorldTests : GameTest
         Assert.All(new[] { "head", "body", "base" }, key => Assert.NotNull(Find<Transform>("Placed_" + key)));
         Assert.All(Inventory.Slots, Assert.Null);
         Assert.True(QuestManager.Instance.HasQuest("find_statue"));
+        Assert.True(Find<ItemStand>().IsDoorOpened);
         Assert.Contains("♪ hor_audio", Host.Log);
         Assert.NotNull(Cultist("BasementCultist"));
         Host.Wait(1.2f);
