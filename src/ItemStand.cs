@@ -176,7 +176,7 @@ public class ItemStand : InteractableBase
 
             if (isStandTo2Floor)
             {
-                QuestManager.Instance.AddQuest("find_fragments");
+                QuestManager.Instance.AddQuest(QuestKeys.FindFragments);
                 
                 // Scene 2 is loaded by build index; the save below still runs because LoadScene
                 // takes effect later in the frame.
@@ -187,7 +187,7 @@ public class ItemStand : InteractableBase
                 // Only the stand that opens a door records it; the stand to the second floor has its flag.
                 GameSaveManager.Instance.Data.Stand.IsDoorOpened = true;
                 questDoor.Open();
-                QuestManager.Instance.AddQuest("find_statue");
+                QuestManager.Instance.AddQuest(QuestKeys.FindStatue);
         
                 if (startEndGame != null)
                     startEndGame.OnOpenPodval.Invoke();
