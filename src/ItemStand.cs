@@ -73,12 +73,12 @@ public class ItemStand : InteractableBase
         {
             // This reads mgr.Data without the null check used above, so GameSaveManager must exist
             // here.
-            doorToNewScene.CanBeInteracted = mgr.Data.CanGoToSecondFloor ? true : false;
+            doorToNewScene.CanBeInteracted = mgr.Data.CanGoToSecondFloor;
             if (mgr.Data.CanGoToSecondFloor)
             {
-                foreach (var i in itemVisuals)
+                foreach (var entry in itemVisuals)
                 {
-                    i.visualObject.SetActive(true);
+                    entry.visualObject.SetActive(true);
                 }
             }
         }
