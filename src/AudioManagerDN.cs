@@ -82,7 +82,7 @@ public class AudioManagerDN : MonoBehaviour
     /// <summary>
     /// The last argument is the spatial blend: 0 is fully 2D, 1 fully 3D.
     /// </summary>
-    public void PlaySFX(string sfxName, Transform position, float thrid = 1f)
+    public void PlaySFX(string sfxName, Transform position, float spatialBlend = 1f)
     {
         var clip = GetClipByName(sfxName);
         if (clip == null) return;
@@ -96,7 +96,7 @@ public class AudioManagerDN : MonoBehaviour
             sfxTemp.transform.SetParent(position);
         }
         sfxTemp.clip = clip;
-        sfxTemp.spatialBlend = thrid;
+        sfxTemp.spatialBlend = spatialBlend;
         sfxTemp.Play();
         // The spawned source is removed once its clip has played out.
         Destroy(sfxTemp.gameObject, clip.length);
@@ -108,7 +108,7 @@ public class AudioManagerDN : MonoBehaviour
     /// </summary>
     public void StopSFX(string sfxName)
     {
-        var clip = sfxClips.TryGetValue(soundClips.Find(s => s.name == sfxName), out var sfxTemp);
+        sfxClips.TryGetValue(soundClips.Find(s => s.name == sfxName), out var sfxTemp);
         if (sfxTemp != null)
         {
             sfxTemp.Stop();
