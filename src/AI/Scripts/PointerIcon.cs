@@ -29,7 +29,6 @@ namespace AI.Scripts
         {
             // Rotation is about the z axis only, in degrees, so the icon turns within the UI
             // plane.
-            RectTransform rectTransform = GetComponent<RectTransform>();
             rectTransform.localPosition = localPos;
             rectTransform.localEulerAngles = new Vector3(0f, 0f, rotationAngle);
         }
