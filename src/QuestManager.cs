@@ -8,7 +8,7 @@ using UnityEngine;
 public class QuestManager : MonoBehaviour
 {
     [SerializeField] private Transform gridParent;
-    [SerializeField] private Quest.QuestObject questItemPrefab;
+    [SerializeField] private QuestObject questItemPrefab;
     [SerializeField] private QuestEntry[] allQuests; 
 
     public static QuestManager Instance;
@@ -45,9 +45,9 @@ public class QuestManager : MonoBehaviour
             return;
         }
 
-        QuestObject go = Instantiate(questItemPrefab, gridParent);
-        go.SetText(entry.hint);
-        activeQuests[key] = go.gameObject;
+        QuestObject questObject = Instantiate(questItemPrefab, gridParent);
+        questObject.SetText(entry.hint);
+        activeQuests[key] = questObject.gameObject;
     }
 
     public void RemoveQuest(string key)
