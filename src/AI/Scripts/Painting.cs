@@ -90,8 +90,8 @@ namespace AI.Scripts
         {
             // Cultists already chasing or attacking are skipped; if none remain, nobody is
             // alerted.
-            AI.Scripts.Cultist[] cultists = FindObjectsByType<AI.Scripts.Cultist>(FindObjectsSortMode.None);
-            AI.Scripts.Cultist nearest = null;
+            Cultist[] cultists = FindObjectsByType<Cultist>(FindObjectsSortMode.None);
+            Cultist nearest = null;
             float minDist = float.MaxValue;
 
             foreach (var cultist in cultists)
